@@ -1,0 +1,96 @@
+using UnityEngine;
+using System;
+using System.IO;
+using System.Xml;
+using System.Collections.Generic;
+using System.Linq;
+
+public class XmlLocalization {
+	//Raw XML text of the loaded dictionary
+	string localization_xml;
+	XmlDocument xmldoc;
+	XmlReader xmlread;
+	//Hashmap for dictionaries
+	Dictionary<string, string> translator;
+	public XmlLocalization(){
+		Debug.Log ("empty constructor");
+	}
+	/**
+	* Constructor that loads the dictionary from the given XML text
+	*/
+	public XmlLocalization(string xml_text){
+		loadDictionary (xml_text);
+		Debug.Log ("loading constructor");
+	}
+	
+	private void parseXml(string xml_text){
+		translator = new Dictionary<string, string> ();
+	
+		Debug.Log ("Start parsing");
+		XmlNodeList nodeList = xmldoc.GetElementsByTagName("msg");
+		string text1 = String.Empty;
+		string text2 = String.Empty;
+		Debug.Log ("Found nodes: "+nodeList.Count);
+		foreach (XmlNode node in nodeList) {
+			// recorremos los nodos hijos
+			string src = string.Empty;
+			string tr = string.Empty;
+			foreach (XmlNode nodechild in node.ChildNodes) {
+				switch (nodechild.Name) {
+				case "src":
+					src = nodechild.InnerText;
+					break;
+				case "tr":
+					tr = nodechild.InnerText;
+					break;
+				default:
+					break;
+				}
+			}
+
+			if(src != string.Empty && tr != string.Empty)
+			{
+				translator.Add(src, tr);
+			}
+		}
+	}
+
+	public void loadDictionary(string xml_text)
+	{
+		Debug.Log ("load Dictionary");
+		localization_xml = xml_text;
+		xmldoc = new XmlDocument ();
+		xmldoc.XmlResolver = null;
+		xmldoc.LoadXml(xml_text);
+		parseXml (xml_text);
+	}
+
+	public void saveDictionary(string path)
+	{
+		string line = string.Empty;
+		StreamWriter writer = new StreamWriter(path, true);
+		foreach (KeyValuePair<string, string> text_pair in translator)
+		{
+			line = "sdfsldh";
+		}
+		writer.WriteLine(line);
+		writer.Close();
+	}
+
+	public string translate(string to_translate)
+	{
+		//We check if the dictionary is setup and the requested text to be translated is on it
+		if(translator != null && translator.ContainsKey(to_translate))
+		{
+			//We return that translation
+			return translator[to_translate];
+		}
+		//If is not an pair, or is not setup the dictionary yet, then we return the same text
+		return to_translate;
+	}
+
+	public string getLocalizationFile()
+	{
+		return localization_xml;
+	}
+}

@@ -1,0 +1,201 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+using com.google.zxing;
+using com.google.zxing.qrcode;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+using SharedAssets.Settings;
+
+
+public class qrCam : MonoBehaviour
+{
+	#region Members
+	//Camera
+
+	private WebCamTexture camTexture;
+	
+	private Thread qrThread;
+
+	private Color32[] c;
+
+	//sbyte can be interpretated as signed byte.
+	//In memory, a sbyte variable can be represented as an arrangement of 8 bits.
+	//The most important bit is the sign, and the rest indicates the value of the available bits.
+	//[-128, ..., -1, 0, 1, ..., 127]
+	private sbyte[] d;
+
+	private int W;
+	private int H;
+	private int WxH;
+
+	private int x, y, z; // Pattern index etc.
+
+	//Image is the buffer we use to update the plane GameObject
+
+	private Texture2D tex;
+	// Plane to show one far on Z axis.
+	public GameObject display_plane;
+	
+	//Flags
+	private bool qr_decode_working;
+	
+	private string decoded_text = string.Empty;
+	#endregion
+
+	#region Methods
+	
+	public delegate void RedEventHandler(string message);
+
+	public event RedEventHandler QrCodeFound;
+
+	protected virtual void OnQrCodeFound(string message)
+	{
+		if (QrCodeFound != null)
+		{
+			QrCodeFound(message);
+		}
+	}
+
+	public void cam_start()
+	{
+		qr_decode_working = true;
+		clearDecodedText();
+		Debug.Log("Start");
+	}
+
+	public void cam_stop()
+	{
+		qr_decode_working = false;
+		Debug.Log("Stop");
+	}
+	void OnEnable()
+	{
+		//Everytime the GameObject gets activated, we resume the Threads and enable the Camera again.
+		if(camTexture != null)
+		{
+			camTexture.Play();
+		
+			W = camTexture.width;
+			H = camTexture.height;
+			WxH = W*H;
+			tex = new Texture2D(W, H);
+			if(display_plane != null) display_plane.renderer.material.mainTexture = tex;
+		}
+		
+
+		//Threads have also to be actualized; although it is redundant wether the thread or the camera
+		qr_decode_working = true;
+		clearDecodedText();
+		Debug.Log("enabled");
+	}
+
+	void OnDisable()
+	{
+		if(camTexture != null)
+		{
+			camTexture.Pause();
+		}
+		qr_decode_working = false;
+		Debug.Log("disabled");
+	}
+
+	void OnDestroy()
+	{
+		if(qrThread != null)
+			qrThread.Abort();
+		if(camTexture != null)
+			camTexture.Stop();
+		Debug.Log("destroyed");
+	}
+	void Start()
+	{ //get default camera
+		camTexture = new WebCamTexture ();
+		camTexture.requestedFPS = 20;
+		camTexture.requestedWidth = 320;
+		camTexture.requestedHeight = 480;
+		OnEnable ();
+		display_plane.renderer.material.mainTexture = camTexture;
+		qrThread = new Thread(DecodeQR);
+		qrThread.Start();
+		
+		qr_decode_working = true;
+		clearDecodedText();			
+		cam_stop();
+	}
+	
+	void Update()
+	{
+		c = camTexture.GetPixels32 ();
+		if (qr_decode_working) 
+		{
+			//Leemos el texto decodificado
+			lock (decoded_text)
+			{
+				//Si hay texto decodificado
+				if (decoded_text != string.Empty) 
+				{
+					Debug.Log("decoded");
+					OnQrCodeFound(decoded_text);
+				}  
+			}
+		}
+	}
+	
+	private void DecodeQR()
+	{
+		while (true) 
+		{
+			if(qrThread.ThreadState == ThreadState.AbortRequested)
+				return;
+			//Si está activado el servicio
+			if (qr_decode_working == true) 
+			{
+				try
+				{
+					//Creamos el array de LUMEN o componente de luz de los píxeles.
+					d = new sbyte[WxH];
+					
+					//Iteramos sobre cada componente y píxel
+					for(z = 0, y = H - 1; y >= 0; y--)
+					{
+						for(x = 0; x < W; x++)
+						{
+							d[z++] = (sbyte) (c[y*W + x].r << 16 | c[y*W + x].g << 8 | c[y*W + x].b);
+						}
+					}
+					Debug.Log("decoding");
+					//Lock del decoded text, se están accediendo a los datos de decodificación
+					//de forma compartida y se requiere este lock en cada sección que se accede.
+					lock (decoded_text)
+					{
+						decoded_text = new QRCodeReader().decode(d, W, H).Text;
+					}
+				}
+				catch
+				{
+					//Aquí se hace un catch de las excepciones, como el Type Cast
+					//Continue hace que se repita de nuevo el bucle.
+					continue;
+				}	
+			}
+		}
+
+	}
+
+	private void clearDecodedText()
+	{
+		// Lock decoded_txt before changing,
+		// DecodeQR thread can try to read it at the same time.
+		lock (decoded_text)
+		{
+			decoded_text = string.Empty;
+		}
+	}
+
+	void OnGUI()
+	{
+	}
+	#endregion
+}
