@@ -7,7 +7,7 @@ using UnityEngine;
 public static class ColorExtensions
 {
 	public static Vector4 ColorToVector(this Color c){
-		return new Vector4 ();
+		return new Vector4 (c.r, c.g, c.b, c.a);
 	}
 
 	// Returns Color Value in HSV Format

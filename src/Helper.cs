@@ -92,7 +92,7 @@ public class Helper
 
   public static string GetCurrentLanguageString()
   {
-    return "pl";
+    return GlobalInfo.getLanguageAsString();
   }
 
   public static string QrCodeToXmlUrl( QrCodeData qrCode )

@@ -49,6 +49,8 @@ public class LoadingScreen : MonoBehaviour {
 	public void show()
 	{
         is_hidden = false;
+        if (main_screen != null)
+            main_screen.OnLanguageSet();
         if (GlobalInfo.getLanguage() == GlobalInfo.AppLanguageType.PL)
         {
             eu_logo=eu_logo_pl;

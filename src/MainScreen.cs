@@ -518,6 +518,9 @@ public class MainScreen : TouchableElement
 
         headerMoveInAnimation.SetParameters(.2f, -headerBackgroundSize.y, 0.0f);
         footerMoveInAnimation.SetParameters(.2f, helpButtonBackgroundSize.y, 0.0f);
+
+        helpScreen.OnLanguageSet();
+        infoScreen.OnLanguageSet();
     }
 
     public void QrCodeRecognized(string text)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 
 public class XmlLocalization {
 	//Raw XML text of the loaded dictionary
@@ -69,11 +70,13 @@ public class XmlLocalization {
 	{
 		string line = string.Empty;
 		StreamWriter writer = new StreamWriter(path, true);
+		writer.WriteLine("<localization>");
 		foreach (KeyValuePair<string, string> text_pair in translator)
 		{
-			line = "sdfsldh";
+			line = "<msg><src>" + SecurityElement.Escape(text_pair.Key) + "</src><tr>" + SecurityElement.Escape(text_pair.Value) + "</tr></msg>";
+			writer.WriteLine(line);
 		}
-		writer.WriteLine(line);
+		writer.WriteLine("</localization>");
 		writer.Close();
 	}
 

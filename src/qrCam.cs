@@ -6,7 +6,6 @@ using com.google.zxing.qrcode;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
-using SharedAssets.Settings;
 
 
 public class qrCam : MonoBehaviour

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class InvestmentInfoTests : SceneTest
+{
+    const string NorthPark = "http://invest.example/en/investment-areas/3,north-park";
+
+    void OpenArea(string language, string address, string shown)
+    {
+        PickLanguage(language);
+        host.ShowQr(address);
+        WaitFor(() => Drawn(shown) != null);
+        host.ShowQr("");
+    }
+
+    [Fact]
+    public void AreaCodeOpensTheScreenWithThatAreasDetailsInThePickedLanguage()
+    {
+        OpenArea("english", NorthPark, "North Industrial Park");
+        Assert.Null(Drawn("crosshairTexture"));
+        Assert.NotNull(Drawn("INVESTMENT AREA"));
+        GuiCall caption = Drawn("Area"), value = Drawn("12.5 ha");
+        Assert.Equal(caption.rect.yMax, value.rect.y, 1);
+        Assert.True(Drawn("Location").rect.y < caption.rect.y);
+        Assert.NotNull(Drawn("4 km to the A1 motorway"));
+    }
+
+    [Fact]
+    public void UnknownAreaShowsTheErrorText()
+    {
+        OpenArea("english", "http://invest.example/en/investment-areas/99,nowhere", "Could not download the area's details");
+        Assert.Null(Drawn("Location"));
+    }
+
+    [Fact]
+    public void CloseButtonBringsMainScreenBack()
+    {
+        OpenArea("polski", NorthPark, "Park Przemysłowy Północ");
+        host.Tap(120f, 760f);
+        host.Wait(1f);
+        Assert.Null(Drawn("Park Przemysłowy Północ"));
+        Assert.NotNull(Drawn("crosshairTexture"));
+    }
+
+    [Fact]
+    public void GalleryPagesThroughThePhotosWrappingAtBothEndsDownloadingEachWhenFirstShown()
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(TextWriter.Synchronized(log));
+        try
+        {
+            OpenArea("english", NorthPark, "North Industrial Park");
+            GalleryManager gallery = Component<GalleryManager>();
+            host.Tap(360f, 760f);
+            WaitFor(() => Drawn("downloaded") != null);
+            host.Wait(1f);
+            Assert.Null(Drawn("North Industrial Park"));
+            Texture2D first = gallery.CurrentImage;
+            host.Tap(450f, 400f);
+            Assert.NotNull(Drawn("Downloading information..."));
+            WaitFor(() => Drawn("downloaded") != null);
+            host.Tap(450f, 400f);
+            WaitFor(() => Drawn("downloaded") != null);
+            Texture2D third = gallery.CurrentImage;
+            host.Tap(450f, 400f);
+            Assert.Same(first, gallery.CurrentImage);
+            host.Tap(20f, 400f);
+            Assert.Same(third, gallery.CurrentImage);
+            Assert.NotNull(Drawn("downloaded"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        foreach (int photo in new[] { 1, 2, 3 })
+            Assert.Single(Regex.Matches(log.ToString(), "GET [^ ]*/photos/north-park-" + photo + ".png"));
+    }
+}
