@@ -125,14 +125,9 @@ public class InvestmentInfoScreen : TouchableElement
 		CalculateSizes();
 		normalStateColor = ColorFromRGB(240, 252, 0);
 		activeStateColor = ColorFromRGB(60, 60, 60);
-		currentHeaderYOffset = -headerBackgroundSize.y;
-		currentFooterYOffset = footerBtnBackgroundSize.y;
-		currentContentOffset = -contentsRect.yMax;
-		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
-		footerMatrix = Matrix4x4.TRS(new Vector3(0f, currentFooterYOffset, 0f), Quaternion.identity, Vector3.one);
-		invFooterMatrix = Matrix4x4.Inverse(footerMatrix);
-		contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-		invContentMatrix = Matrix4x4.Inverse(contentMatrix);
+		OnHeaderMove(null, -headerBackgroundSize.y);
+		OnFooterMove(null, footerBtnBackgroundSize.y);
+		OnContentMove(null, -contentsRect.yMax);
 		headerMoveOutAnimation = new VerticalMoveAnimation(0.2f, 0f, -headerBackgroundSize.y);
 		footerMoveOutAnimation = new VerticalMoveAnimation(0.2f, 0f, footerBtnBackgroundSize.y);
 		headerMoveInAnimation = new VerticalMoveAnimation(0.2f, -headerBackgroundSize.y, 0f);
@@ -142,18 +137,25 @@ public class InvestmentInfoScreen : TouchableElement
 		headerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		footerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		contentMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
-		headerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOut);
-		headerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOutFnished);
-		headerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveIn);
-		headerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveInFnished);
-		footerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOut);
-		footerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOutFinished);
-		footerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveIn);
-		footerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveInFinished);
-		contentMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveIn);
-		contentMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveInFinished);
-		contentMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveOut);
-		contentMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveOutFinished);
+		// Each band's move and finished events set its offset; the finished ones also count down.
+		headerMoveOutAnimation.OnMoveEvent += OnHeaderMove;
+		headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMove;
+		headerMoveOutAnimation.OnMoveFinishedEvent += OnMoveOutAnimationFinished;
+		headerMoveInAnimation.OnMoveEvent += OnHeaderMove;
+		headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMove;
+		headerMoveInAnimation.OnMoveFinishedEvent += OnMoveInAnimationFinished;
+		footerMoveOutAnimation.OnMoveEvent += OnFooterMove;
+		footerMoveOutAnimation.OnMoveFinishedEvent += OnFooterMove;
+		footerMoveOutAnimation.OnMoveFinishedEvent += OnMoveOutAnimationFinished;
+		footerMoveInAnimation.OnMoveEvent += OnFooterMove;
+		footerMoveInAnimation.OnMoveFinishedEvent += OnFooterMove;
+		footerMoveInAnimation.OnMoveFinishedEvent += OnMoveInAnimationFinished;
+		contentMoveOutAnimation.OnMoveEvent += OnContentMove;
+		contentMoveOutAnimation.OnMoveFinishedEvent += OnContentMove;
+		contentMoveOutAnimation.OnMoveFinishedEvent += OnMoveOutAnimationFinished;
+		contentMoveInAnimation.OnMoveEvent += OnContentMove;
+		contentMoveInAnimation.OnMoveFinishedEvent += OnContentMove;
+		contentMoveInAnimation.OnMoveFinishedEvent += OnMoveInAnimationFinished;
 		this.GetComponent<TouchEmulator>().AddTouchableElement(this);
 	}
 
@@ -171,10 +173,7 @@ public class InvestmentInfoScreen : TouchableElement
 		contentMoveInAnimation.Update(elapsedTime);
 		contentMoveOutAnimation.Update(elapsedTime);
 		if (inertiaEnabled) {
-			currentContentOffset += inertiaValue * contentsRect.height * 0.25f;
-			currentContentOffset = Mathf.Clamp(currentContentOffset, -contentsRect.yMax + Screen.height, 0f);
-			contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-			invContentMatrix = Matrix4x4.Inverse(contentMatrix);
+			OnContentMove(null, Mathf.Clamp(currentContentOffset + inertiaValue * contentsRect.height * 0.25f, -contentsRect.yMax + Screen.height, 0f));
 		}
 		inertiaValue = Mathf.Lerp(inertiaValue, 0f, Time.deltaTime * 7f);
 		if (Mathf.Abs(inertiaValue) < 0.001f) {
@@ -349,97 +348,41 @@ public class InvestmentInfoScreen : TouchableElement
 		StartCoroutine(DownloadInvestmentXml(Helper.QrCodeToXmlUrl(qrCodeData)));
 	}
 
-	private void OnHeaderMoveOut(VerticalMoveAnimation sender, float yPosition)
+	/// <summary>
+	/// Each band's offset is stored and its translation matrix rebuilt, by the animations' events,
+	/// by Start and by scrolling.
+	/// </summary>
+	private void OnHeaderMove(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentHeaderYOffset = yPosition;
 		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
 	}
 
-	private void OnHeaderMoveOutFnished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentHeaderYOffset = yPosition;
-		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
-		OnMoveOutAnimationFinished();
-	}
-
-	private void OnFooterMoveOut(VerticalMoveAnimation sender, float yPosition)
+	/// <summary>
+	/// The footer also rebuilds its inverse because button touches are mapped through it.
+	/// </summary>
+	private void OnFooterMove(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentFooterYOffset = yPosition;
 		footerMatrix = Matrix4x4.TRS(new Vector3(0f, currentFooterYOffset, 0f), Quaternion.identity, Vector3.one);
 		invFooterMatrix = Matrix4x4.Inverse(footerMatrix);
 	}
 
-	private void OnFooterMoveOutFinished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentFooterYOffset = yPosition;
-		footerMatrix = Matrix4x4.TRS(new Vector3(0f, currentFooterYOffset, 0f), Quaternion.identity, Vector3.one);
-		invFooterMatrix = Matrix4x4.Inverse(footerMatrix);
-		OnMoveOutAnimationFinished();
-	}
-
-	private void OnHeaderMoveIn(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentHeaderYOffset = yPosition;
-		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
-	}
-
-	private void OnHeaderMoveInFnished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentHeaderYOffset = yPosition;
-		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
-		OnMoveInAnimationFinished();
-	}
-
-	private void OnFooterMoveIn(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentFooterYOffset = yPosition;
-		footerMatrix = Matrix4x4.TRS(new Vector3(0f, currentFooterYOffset, 0f), Quaternion.identity, Vector3.one);
-		invFooterMatrix = Matrix4x4.Inverse(footerMatrix);
-	}
-
-	private void OnFooterMoveInFinished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentFooterYOffset = yPosition;
-		footerMatrix = Matrix4x4.TRS(new Vector3(0f, currentFooterYOffset, 0f), Quaternion.identity, Vector3.one);
-		invFooterMatrix = Matrix4x4.Inverse(footerMatrix);
-		OnMoveInAnimationFinished();
-	}
-
-	private void OnContentMoveIn(VerticalMoveAnimation sender, float yPosition)
+	/// <summary>
+	/// Content keeps its inverse current because content presses are hit-tested through it.
+	/// </summary>
+	private void OnContentMove(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentContentOffset = yPosition;
 		contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
 		invContentMatrix = Matrix4x4.Inverse(contentMatrix);
-	}
-
-	private void OnContentMoveInFinished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentContentOffset = yPosition;
-		contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-		invContentMatrix = Matrix4x4.Inverse(contentMatrix);
-		OnMoveInAnimationFinished();
-	}
-
-	private void OnContentMoveOut(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentContentOffset = yPosition;
-		contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-		invContentMatrix = Matrix4x4.Inverse(contentMatrix);
-	}
-
-	private void OnContentMoveOutFinished(VerticalMoveAnimation sender, float yPosition)
-	{
-		currentContentOffset = yPosition;
-		contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-		invContentMatrix = Matrix4x4.Inverse(contentMatrix);
-		OnMoveOutAnimationFinished();
 	}
 
 	/// <summary>
 	/// The last of the three move-outs hides the screen, then opens the gallery with the parsed info
 	/// or brings MainScreen back, and drops the info.
 	/// </summary>
-	private void OnMoveOutAnimationFinished()
+	private void OnMoveOutAnimationFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		numPlayingAnimations--;
 		if (numPlayingAnimations == 0) {
@@ -457,7 +400,7 @@ public class InvestmentInfoScreen : TouchableElement
 	/// <summary>
 	/// The last move-in clears showing and lays out again for the texts known by then.
 	/// </summary>
-	private void OnMoveInAnimationFinished()
+	private void OnMoveInAnimationFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		numPlayingAnimations--;
 		if (numPlayingAnimations == 0) {
@@ -525,10 +468,7 @@ public class InvestmentInfoScreen : TouchableElement
 		if (contentsPressed) {
 			inertiaValue += (pt.y - prevTouchPos.y) / (float)Screen.height;
 			prevTouchPos = pt;
-			currentContentOffset = onPressContentYOffset + (pt.y - onPressTouchYPos);
-			currentContentOffset = Mathf.Clamp(currentContentOffset, -contentsRect.yMax + Screen.height, 0f);
-			contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);
-			invContentMatrix = Matrix4x4.Inverse(contentMatrix);
+			OnContentMove(null, Mathf.Clamp(onPressContentYOffset + (pt.y - onPressTouchYPos), -contentsRect.yMax + Screen.height, 0f));
 		}
 	}
 
