@@ -6,7 +6,6 @@
  * portal; the close button slides them out and calls MainScreen.Show, the gallery button does the
  * same and calls GalleryScreen.Show with the parsed info.
  */
-using System;
 using System.IO;
 using System.Collections;
 using System.Xml;
@@ -494,8 +493,8 @@ public class InvestmentInfoScreen : TouchableElement
 			return;
 		}
 		if (contentsPressed) {
-			contentsPressed = false;
 			OnSingleTouchMoved(pt);
+			contentsPressed = false;
 		}
 	}
 

@@ -8,14 +8,6 @@ public class InvestmentInfoTests : SceneTest
 {
     const string NorthPark = "http://invest.example/en/investment-areas/3,north-park";
 
-    void OpenArea(string language, string address, string shown)
-    {
-        PickLanguage(language);
-        host.ShowQr(address);
-        WaitFor(() => Drawn(shown) != null);
-        host.ShowQr("");
-    }
-
     [Fact]
     public void AreaCodeOpensTheScreenWithThatAreasDetailsInThePickedLanguage()
     {
@@ -78,5 +70,26 @@ public class InvestmentInfoTests : SceneTest
         }
         foreach (int photo in new[] { 1, 2, 3 })
             Assert.Single(Regex.Matches(log.ToString(), "GET [^ ]*/photos/north-park-" + photo + ".png"));
+    }
+}
+
+public class SmallScreenInvestmentInfoTests : SceneTest
+{
+    public SmallScreenInvestmentInfoTests() : base(300)
+    {
+    }
+
+    [Fact]
+    public void DetailsTallerThanTheScreenScrollByDragWithinTheirEnds()
+    {
+        OpenArea("english", "http://invest.example/en/investment-areas/3,north-park", "North Industrial Park");
+        float top = Drawn("North Industrial Park").rect.y;
+        host.Drag(240f, 200f, 20f);
+        host.Wait(1f);
+        Assert.Equal(300f, Drawn("contentsBackgroundTexture").rect.yMax, 1);
+        Assert.True(Drawn("North Industrial Park").rect.y < top - 20f);
+        host.Drag(240f, 50f, 250f);
+        host.Wait(1f);
+        Assert.Equal(top, Drawn("North Industrial Park").rect.y, 1);
     }
 }

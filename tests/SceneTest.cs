@@ -20,10 +20,10 @@ public abstract class SceneTest : IDisposable
         WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", Portal.Listen(0));
     }
 
-    protected SceneTest()
+    protected SceneTest(int height = 800)
     {
         GlobalInfo.setDictionary("<localization/>");
-        host = new SceneHost(480, 800) { realTime = false };
+        host = new SceneHost(480, height) { realTime = false };
         host.Frame();
     }
 
@@ -36,6 +36,15 @@ public abstract class SceneTest : IDisposable
     {
         host.Click(button);
         host.Wait(3f);
+    }
+
+    /// <summary>Picks the language, shows the camera the address and waits until the screen shows the text.</summary>
+    protected void OpenArea(string language, string address, string shown)
+    {
+        PickLanguage(language);
+        host.ShowQr(address);
+        WaitFor(() => Drawn(shown) != null);
+        host.ShowQr("");
     }
 
     protected static T Component<T>()
