@@ -36,18 +36,21 @@ public class GalleryManager : MonoBehaviour
     #region Private methods
     private IEnumerator downloadImage(int photo_nr)
     {
+        // The offer is kept, so a download that ends after another offer is loaded fills its own.
+        InvestmentInfo info = current_info;
         Debug.Log("Start downloading..."+current_info.photo_urls[photo_nr]);
         WWW www = new WWW(current_info.photo_urls[photo_nr]);
         yield return www;
         // On failure the placeholder stays, so showing this photo again starts a new download.
         if ((www != null) && (www.error == null))
         {
-            current_info.photos[photo_nr] = www.texture;
+            info.photos[photo_nr] = www.texture;
             // Renaming away from "default" is what stops showImage and isCurrentDownloaded from
             // treating it as a placeholder.
-            current_info.photos[photo_nr].name = "downloaded";
-            // Only redisplays if the user has not paged to another photo during the download.
-            if (current_image_counter == photo_nr)
+            info.photos[photo_nr].name = "downloaded";
+            // Only redisplays if the user has neither loaded another offer nor paged to another
+            // photo during the download.
+            if (current_info == info && current_image_counter == photo_nr)
             {
                 showImage(photo_nr);
             }            
@@ -68,6 +71,8 @@ public class GalleryManager : MonoBehaviour
         if (!id_to_ii.ContainsKey(ii.position))
         {
             id_to_ii.Add(ii.position,ii);
+            // Empty URLs are dropped, so each photo keeps the index of its URL.
+            ii.photo_urls.RemoveAll(string.IsNullOrEmpty);
             foreach (string url in ii.photo_urls)
             {
                 if (url == string.Empty)

@@ -561,7 +561,8 @@ public class GalleryScreen : TouchableElement
 	/// <summary>
 	/// A button fires only if the release point, mapped as at press time, is still inside the
 	/// pressed rect; sliding off and lifting cancels it, and the flag is cleared either way. A
-	/// content drag applies its final position with the same formula and clamp used while moving.
+	/// content drag applies its final position with the same formula and clamp used while moving,
+	/// then leaves the rest to its inertia.
 	/// </summary>
 	public override void OnSingleTouchReleased(Vector3 pt)
 	{
@@ -595,6 +596,7 @@ public class GalleryScreen : TouchableElement
 		if (contentsPressed) 
 		{
 			contentsPressed = false;
+			inertiaEnabled = true;
 			currentContentOffset = onPressContentYOffset + (pt.y - onPressTouchYPos);
 			currentContentOffset = Mathf.Clamp(currentContentOffset, -contentsRect.yMax + Screen.height - closeBtnBackgroundSize.y, 0f);
 			contentMatrix = Matrix4x4.TRS(new Vector3(0f, currentContentOffset, 0f), Quaternion.identity, Vector3.one);

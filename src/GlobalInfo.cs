@@ -1,7 +1,8 @@
 /*
  * Holds the app language and one shared XmlLocalization that every translate call uses.
  * setLanguage loads a dictionary text asset from Resources for English or German and passes its
- * text to the translator. Polish loads nothing and leaves the current dictionary in place.
+ * text to the translator. Polish, the source language, loads nothing and drops the current
+ * dictionary, so translate returns each text as it is.
  */
 using UnityEngine;
 
@@ -16,6 +17,9 @@ public static class GlobalInfo
 		Debug.Log("Picked lang "+getLanguageAsString());
 		TextAsset xml_file = null;
 		switch (lang) {
+		case AppLanguageType.PL:
+			translator = new XmlLocalization();
+			break;
 		case AppLanguageType.EN:
 			xml_file = Resources.Load("Languages/english") as TextAsset;
 			break;

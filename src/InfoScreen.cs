@@ -208,7 +208,7 @@ public class InfoScreen : TouchableElement
     contentTitleSize = new Vector2( screenSize.x - ( contentIconRect.xMax +
                                     screenSize.x * 0.043f + screenSize.x * 0.081f ), 0 );
     contentTitleSize.y = contentTitleLabelStyle.CalcHeight(
-      new GUIContent( GetContactText() ), contentTitleSize.x );
+      new GUIContent( GetContactRegardingInvestmentText() ), contentTitleSize.x );
 
     contentTitleRect = new Rect( contentIconRect.xMax + screenSize.x * 0.043f,
       contentIconRect.y, contentTitleSize.x, contentTitleSize.y );
@@ -225,7 +225,7 @@ public class InfoScreen : TouchableElement
     contentDescriptionSize = new Vector2( screenSize.x - ( contentIconRect.xMax +
                                            screenSize.x * 0.037f + screenSize.x * 0.081f ), 0 );
     contentDescriptionSize.y = contentDescriptionLabelStyle.CalcHeight(
-      new GUIContent( address1 ), contentDescriptionSize.x );
+      new GUIContent( address2 ), contentDescriptionSize.x );
     contentDescriptionRect = new Rect( contentIconRect.xMax + screenSize.x * 0.037f,
       contentTitleRect.yMax, contentDescriptionSize.x, contentDescriptionSize.y + 20 );
 
@@ -239,7 +239,7 @@ public class InfoScreen : TouchableElement
       contentDescriptionRect2.yMax + 20, contentDescriptionSize.x, contentDescriptionSize.y );
 
     contentBackgroundSize = new Vector2( screenSize.x, Mathf.Max( contentIconRect.yMax,
-      contentDescriptionRect.yMax ) );
+      contentDescriptionRect3.yMax ) );
 
     contentBackgroundRect = new Rect( 0, 0, contentBackgroundSize.x,
       Mathf.Max( screenSize.y, contentBackgroundSize.y + screenSize.y * 0.079f ) );

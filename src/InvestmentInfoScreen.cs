@@ -105,6 +105,10 @@ public class InvestmentInfoScreen : TouchableElement
 	/// </summary>
 	private bool downloadFailed = false;
 	/// <summary>
+	/// The download of the area shown last; an earlier one that ends later is dropped.
+	/// </summary>
+	private WWW download = null;
+	/// <summary>
 	/// True from Show until every move-in has finished; ParseXml skips relayout while it is set.
 	/// </summary>
 	private bool showing = false;
@@ -506,14 +510,16 @@ public class InvestmentInfoScreen : TouchableElement
 	}
 
 	/// <summary>
-	/// Coroutine that waits for the request; a response that arrives after closing is dropped.
+	/// Coroutine that waits for the request; a response that arrives after closing, or after
+	/// another area is shown, is dropped.
 	/// </summary>
 	IEnumerator DownloadInvestmentXml(string url)
 	{
 		WWW www = new WWW(url);
+		download = www;
 		Debug.Log("waiting to download");
 		yield return www;
-		if (!isVisible) {
+		if (!isVisible || www != download) {
 			yield break;
 		}
 		if (www.error != null) {

@@ -51,7 +51,7 @@ public class XmlLocalization {
 
 			if(src != string.Empty && tr != string.Empty)
 			{
-				translator.Add(src, tr);
+				translator[src] = tr;
 			}
 		}
 	}
@@ -70,14 +70,20 @@ public class XmlLocalization {
 	{
 		string line = string.Empty;
 		StreamWriter writer = new StreamWriter(path, true);
-		writer.WriteLine("<localization>");
-		foreach (KeyValuePair<string, string> text_pair in translator)
+		try
 		{
-			line = "<msg><src>" + SecurityElement.Escape(text_pair.Key) + "</src><tr>" + SecurityElement.Escape(text_pair.Value) + "</tr></msg>";
-			writer.WriteLine(line);
+			writer.WriteLine("<localization>");
+			foreach (KeyValuePair<string, string> text_pair in translator)
+			{
+				line = "<msg><src>" + SecurityElement.Escape(text_pair.Key) + "</src><tr>" + SecurityElement.Escape(text_pair.Value) + "</tr></msg>";
+				writer.WriteLine(line);
+			}
+			writer.WriteLine("</localization>");
 		}
-		writer.WriteLine("</localization>");
-		writer.Close();
+		finally
+		{
+			writer.Close();
+		}
 	}
 
 	public string translate(string to_translate)

@@ -41,6 +41,8 @@ public class qrCam : MonoBehaviour
 	private bool qr_decode_working;
 	
 	private string decoded_text = string.Empty;
+	// decoded_text is replaced under the lock, so the lock is taken on this object instead.
+	private readonly object decoded_text_lock = new object();
 	#endregion
 
 	#region Methods
@@ -127,10 +129,18 @@ public class qrCam : MonoBehaviour
 	void Update()
 	{
 		c = camTexture.GetPixels32 ();
+		// The camera reports a placeholder size until its first frame comes, so the size is taken
+		// again whenever it is not the one in use.
+		if (W != camTexture.width || H != camTexture.height)
+		{
+			W = camTexture.width;
+			H = camTexture.height;
+			WxH = W*H;
+		}
 		if (qr_decode_working) 
 		{
 			//Leemos el texto decodificado
-			lock (decoded_text)
+			lock (decoded_text_lock)
 			{
 				//Si hay texto decodificado
 				if (decoded_text != string.Empty) 
@@ -161,13 +171,13 @@ public class qrCam : MonoBehaviour
 					{
 						for(x = 0; x < W; x++)
 						{
-							d[z++] = (sbyte) (c[y*W + x].r << 16 | c[y*W + x].g << 8 | c[y*W + x].b);
+							d[z++] = (sbyte) ((c[y*W + x].r + c[y*W + x].g + c[y*W + x].b) / 3);
 						}
 					}
 					Debug.Log("decoding");
 					//Lock del decoded text, se están accediendo a los datos de decodificación
 					//de forma compartida y se requiere este lock en cada sección que se accede.
-					lock (decoded_text)
+					lock (decoded_text_lock)
 					{
 						decoded_text = new QRCodeReader().decode(d, W, H).Text;
 					}
@@ -185,9 +195,9 @@ public class qrCam : MonoBehaviour
 
 	private void clearDecodedText()
 	{
-		// Lock decoded_txt before changing,
+		// Lock decoded_text_lock before changing decoded_text,
 		// DecodeQR thread can try to read it at the same time.
-		lock (decoded_text)
+		lock (decoded_text_lock)
 		{
 			decoded_text = string.Empty;
 		}

@@ -71,6 +71,22 @@ public class InvestmentInfoTests : SceneTest
         foreach (int photo in new[] { 1, 2, 3 })
             Assert.Single(Regex.Matches(log.ToString(), "GET [^ ]*/photos/north-park-" + photo + ".png"));
     }
+
+    [Fact]
+    public void GalleryManagerPutsEachDownloadIntoItsOwnOffersPhotoOfThatUrl()
+    {
+        const string photos = "http://download.investment-portal.example/photos/";
+        GalleryManager gallery = Component<GalleryManager>();
+        InvestmentInfo north = new InvestmentInfo { position = 3 }, south = new InvestmentInfo { position = 7 };
+        north.photo_urls.AddRange(new[] { "", photos + "north-park-2.png" });
+        south.photo_urls.Add(photos + "south-meadow-1.png");
+        gallery.loadInvestmentInfo(north);
+        Assert.Equal(north.photo_urls.Count, north.photos.Count);
+        gallery.showImage(0);
+        gallery.loadInvestmentInfo(south);
+        WaitFor(() => north.photos[0].name == "downloaded" || south.photos[0].name == "downloaded");
+        Assert.Equal("default", south.photos[0].name);
+    }
 }
 
 public class SmallScreenInvestmentInfoTests : SceneTest

@@ -30,6 +30,15 @@ public class RuleTests
         Assert.EndsWith("ExternalData.php?type=IAData&investment_area=7&lang=de", url);
     }
 
+    [Fact]
+    public void PolishDropsTheDictionaryOfTheLanguagePickedBefore()
+    {
+        GlobalInfo.setLanguage(GlobalInfo.AppLanguageType.EN);
+        Assert.Equal("HELP", GlobalInfo.translate("POMOC"));
+        GlobalInfo.setLanguage(GlobalInfo.AppLanguageType.PL);
+        Assert.Equal("POMOC", GlobalInfo.translate("POMOC"));
+    }
+
     [Theory]
     [InlineData(0, 0.5f, 0.5f)]
     [InlineData(1, 0.5f, 0.25f)]
@@ -149,7 +158,7 @@ public class RuleTests
     {
         string path = Path.GetTempFileName();
         File.Delete(path);
-        new XmlLocalization("<l><msg><src>POMOC</src><tr>HELP</tr></msg><msg><src>A &amp; B</src><tr>&lt;C&gt;</tr></msg></l>").saveDictionary(path);
+        new XmlLocalization("<l><msg><src>POMOC</src><tr>HELP</tr></msg><msg><src>POMOC</src><tr>HELP</tr></msg><msg><src>A &amp; B</src><tr>&lt;C&gt;</tr></msg></l>").saveDictionary(path);
         string[] lines = File.ReadAllLines(path);
         File.Delete(path);
         Assert.Equal(4, lines.Length);

@@ -54,10 +54,11 @@ namespace UnityEngine
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
 
+        /// <summary>Until its first frame comes, the camera reports a placeholder size, 16 x 16.</summary>
         public void Play()
         {
-            width = requestedWidth;
-            height = requestedHeight;
+            if (width == 0)
+                width = height = 16;
         }
 
         public void Pause()
@@ -74,9 +75,14 @@ namespace UnityEngine
             shown = frame;
         }
 
-        /// <summary>The frame shown, or a white one where there is none of the camera's size.</summary>
+        /// <summary>
+        /// The frame shown, or a white one where there is none of the camera's size. The first frame
+        /// comes with the first read, and the size is the requested one from then on.
+        /// </summary>
         public Color32[] GetPixels32()
         {
+            width = requestedWidth;
+            height = requestedHeight;
             Color32[] frame = shown;
             if (frame != null && frame.Length == width * height)
                 return frame;
