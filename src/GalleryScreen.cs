@@ -170,9 +170,9 @@ public class GalleryScreen : TouchableElement
 		footerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		contentMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		headerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOut);
-		headerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOutFnished);
+		headerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOutFinished);
 		headerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveIn);
-		headerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveInFnished);
+		headerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveInFinished);
 		footerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOut);
 		footerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOutFinished);
 		footerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveIn);
@@ -368,7 +368,7 @@ public class GalleryScreen : TouchableElement
 		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
 	}
 	
-	private void OnHeaderMoveOutFnished(VerticalMoveAnimation sender, float yPosition)
+	private void OnHeaderMoveOutFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentHeaderYOffset = yPosition;
 		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
@@ -399,7 +399,7 @@ public class GalleryScreen : TouchableElement
 		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);
 	}
 	
-	private void OnHeaderMoveInFnished(VerticalMoveAnimation sender, float yPosition)
+	private void OnHeaderMoveInFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentHeaderYOffset = yPosition;
 		headerMatrix = Matrix4x4.TRS(new Vector3(0f, currentHeaderYOffset, 0f), Quaternion.identity, Vector3.one);

@@ -146,10 +146,10 @@ public class HelpScreen : TouchableElement
 		contentMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		
 		headerMoveOutAnimation.OnMoveEvent += OnHeaderMoveOut;
-		headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFnished;
+		headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFinished;
 		
 		headerMoveInAnimation.OnMoveEvent += OnHeaderMoveIn;
-		headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFnished;
+		headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFinished;
 		
 		footerMoveOutAnimation.OnMoveEvent += OnFooterMoveOut;
 		footerMoveOutAnimation.OnMoveFinishedEvent += OnFooterMoveOutFinished;
@@ -381,7 +381,7 @@ public class HelpScreen : TouchableElement
 		headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);
 	}
 	
-	private void OnHeaderMoveOutFnished(VerticalMoveAnimation sender, float yPosition)
+	private void OnHeaderMoveOutFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentHeaderYOffset = yPosition;
 		headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);
@@ -411,7 +411,7 @@ public class HelpScreen : TouchableElement
 		headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);
 	}
 	
-	private void OnHeaderMoveInFnished(VerticalMoveAnimation sender, float yPosition)
+	private void OnHeaderMoveInFinished(VerticalMoveAnimation sender, float yPosition)
 	{
 		currentHeaderYOffset = yPosition;
 		headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);

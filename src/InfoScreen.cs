@@ -126,9 +126,9 @@ public class InfoScreen : TouchableElement
     contentMoveInAnimation.SetProgressFunction( new SlowdownAnimationProgress() );
 
     headerMoveOutAnimation.OnMoveEvent += OnHeaderMoveOut;
-    headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFnished;
+    headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFinished;
     headerMoveInAnimation.OnMoveEvent += OnHeaderMoveIn;
-    headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFnished;
+    headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFinished;
 
     footerMoveOutAnimation.OnMoveEvent += OnFooterMoveOut;
     footerMoveOutAnimation.OnMoveFinishedEvent += OnFooterMoveOutFinished;
@@ -337,7 +337,7 @@ public class InfoScreen : TouchableElement
                                   Quaternion.identity, Vector3.one );
   }
 
-  private void OnHeaderMoveOutFnished( VerticalMoveAnimation sender, float yPosition )
+  private void OnHeaderMoveOutFinished( VerticalMoveAnimation sender, float yPosition )
   {
     currentHeaderYOffset = yPosition;
     headerMatrix = Matrix4x4.TRS( new Vector3( 0, currentHeaderYOffset, 0 ),
@@ -373,7 +373,7 @@ public class InfoScreen : TouchableElement
                                   Quaternion.identity, Vector3.one );
   }
 
-  private void OnHeaderMoveInFnished( VerticalMoveAnimation sender, float yPosition )
+  private void OnHeaderMoveInFinished( VerticalMoveAnimation sender, float yPosition )
   {
     currentHeaderYOffset = yPosition;
     headerMatrix = Matrix4x4.TRS( new Vector3( 0, currentHeaderYOffset, 0 ),

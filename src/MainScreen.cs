@@ -97,10 +97,10 @@ public class MainScreen : TouchableElement
         footerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 
         headerMoveOutAnimation.OnMoveEvent += OnHeaderMoveOut;
-        headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFnished;
+        headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFinished;
 
         headerMoveInAnimation.OnMoveEvent += OnHeaderMoveIn;
-        headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFnished;
+        headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFinished;
 
         footerMoveOutAnimation.OnMoveEvent += OnFooterMoveOut;
         footerMoveOutAnimation.OnMoveFinishedEvent += OnFooterMoveOutFinished;
@@ -331,7 +331,7 @@ public class MainScreen : TouchableElement
         headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);
     }
 
-    void OnHeaderMoveOutFnished(VerticalMoveAnimation sender, float yPosition)
+    void OnHeaderMoveOutFinished(VerticalMoveAnimation sender, float yPosition)
     {
         currentHeaderYOffset = yPosition;
 
@@ -367,7 +367,7 @@ public class MainScreen : TouchableElement
         headerMatrix = Matrix4x4.TRS(new Vector3(0.0f, currentHeaderYOffset, 0.0f), Quaternion.identity, Vector3.one);
     }
 
-    void OnHeaderMoveInFnished(VerticalMoveAnimation sender, float yPosition)
+    void OnHeaderMoveInFinished(VerticalMoveAnimation sender, float yPosition)
     {
         currentHeaderYOffset = yPosition;
 
