@@ -169,18 +169,18 @@ public class GalleryScreen : TouchableElement
 		headerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		footerMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
 		contentMoveInAnimation.SetProgressFunction(new SlowdownAnimationProgress());
-		headerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOut);
-		headerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveOutFinished);
-		headerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveIn);
-		headerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnHeaderMoveInFinished);
-		footerMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOut);
-		footerMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveOutFinished);
-		footerMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveIn);
-		footerMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnFooterMoveInFinished);
-		contentMoveInAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveIn);
-		contentMoveInAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveInFinished);
-		contentMoveOutAnimation.OnMoveEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveOut);
-		contentMoveOutAnimation.OnMoveFinishedEvent += new VerticalMoveAnimation.MoveHandler(this.OnContentMoveOutFinished);
+		headerMoveOutAnimation.OnMoveEvent += OnHeaderMoveOut;
+		headerMoveOutAnimation.OnMoveFinishedEvent += OnHeaderMoveOutFinished;
+		headerMoveInAnimation.OnMoveEvent += OnHeaderMoveIn;
+		headerMoveInAnimation.OnMoveFinishedEvent += OnHeaderMoveInFinished;
+		footerMoveOutAnimation.OnMoveEvent += OnFooterMoveOut;
+		footerMoveOutAnimation.OnMoveFinishedEvent += OnFooterMoveOutFinished;
+		footerMoveInAnimation.OnMoveEvent += OnFooterMoveIn;
+		footerMoveInAnimation.OnMoveFinishedEvent += OnFooterMoveInFinished;
+		contentMoveInAnimation.OnMoveEvent += OnContentMoveIn;
+		contentMoveInAnimation.OnMoveFinishedEvent += OnContentMoveInFinished;
+		contentMoveOutAnimation.OnMoveEvent += OnContentMoveOut;
+		contentMoveOutAnimation.OnMoveFinishedEvent += OnContentMoveOutFinished;
 		this.GetComponent<TouchEmulator>().AddTouchableElement(this);
 		gallery = this.GetComponent<GalleryManager>();
 	}
@@ -549,7 +549,7 @@ public class GalleryScreen : TouchableElement
 	public override void OnSingleTouchMoved(Vector3 pt)
 	{
 		if (contentsPressed) {
-			inertiaValue += (pt.y - prevTouchPos.y) / (float)Screen.height;
+			inertiaValue += (pt.y - prevTouchPos.y) / Screen.height;
 			prevTouchPos = pt;
 			currentContentOffset = onPressContentYOffset + (pt.y - onPressTouchYPos);
 			currentContentOffset = Mathf.Clamp(currentContentOffset, -contentsRect.yMax + Screen.height - closeBtnBackgroundSize.y, 0f);

@@ -469,7 +469,7 @@ public class InvestmentInfoScreen : TouchableElement
 	public override void OnSingleTouchMoved(Vector3 pt)
 	{
 		if (contentsPressed) {
-			inertiaValue += (pt.y - prevTouchPos.y) / (float)Screen.height;
+			inertiaValue += (pt.y - prevTouchPos.y) / Screen.height;
 			prevTouchPos = pt;
 			OnContentMove(null, Mathf.Clamp(onPressContentYOffset + (pt.y - onPressTouchYPos), -contentsRect.yMax + Screen.height, 0f));
 		}
