@@ -17,19 +17,19 @@ public class qrCam : MonoBehaviour
 	
 	private Thread qrThread;
 
-	private Color32[] c;
+	private Color32[] pixels;
 
 	//sbyte can be interpretated as signed byte.
 	//In memory, a sbyte variable can be represented as an arrangement of 8 bits.
 	//The most important bit is the sign, and the rest indicates the value of the available bits.
 	//[-128, ..., -1, 0, 1, ..., 127]
-	private sbyte[] d;
+	private sbyte[] luminance;
 
 	private int W;
 	private int H;
 	private int WxH;
 
-	private int x, y, z; // Pattern index etc.
+	private int x, y, z; // Pixel coordinates and the luminance index.
 
 	//Image is the buffer we use to update the plane GameObject
 
@@ -47,9 +47,9 @@ public class qrCam : MonoBehaviour
 
 	#region Methods
 	
-	public delegate void RedEventHandler(string message);
+	public delegate void QrCodeFoundEventHandler(string message);
 
-	public event RedEventHandler QrCodeFound;
+	public event QrCodeFoundEventHandler QrCodeFound;
 
 	protected virtual void OnQrCodeFound(string message)
 	{
@@ -128,7 +128,7 @@ public class qrCam : MonoBehaviour
 	
 	void Update()
 	{
-		c = camTexture.GetPixels32 ();
+		pixels = camTexture.GetPixels32 ();
 		// The camera reports a placeholder size until its first frame comes, so the size is taken
 		// again whenever it is not the one in use.
 		if (W != camTexture.width || H != camTexture.height)
@@ -164,14 +164,14 @@ public class qrCam : MonoBehaviour
 				try
 				{
 					//Creamos el array de LUMEN o componente de luz de los píxeles.
-					d = new sbyte[WxH];
+					luminance = new sbyte[WxH];
 					
 					//Iteramos sobre cada componente y píxel
 					for(z = 0, y = H - 1; y >= 0; y--)
 					{
 						for(x = 0; x < W; x++)
 						{
-							d[z++] = (sbyte) ((c[y*W + x].r + c[y*W + x].g + c[y*W + x].b) / 3);
+							luminance[z++] = (sbyte) ((pixels[y*W + x].r + pixels[y*W + x].g + pixels[y*W + x].b) / 3);
 						}
 					}
 					Debug.Log("decoding");
@@ -179,7 +179,7 @@ public class qrCam : MonoBehaviour
 					//de forma compartida y se requiere este lock en cada sección que se accede.
 					lock (decoded_text_lock)
 					{
-						decoded_text = new QRCodeReader().decode(d, W, H).Text;
+						decoded_text = new QRCodeReader().decode(luminance, W, H).Text;
 					}
 				}
 				catch
