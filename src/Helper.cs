@@ -17,21 +17,21 @@ public class Helper
     var rest = url.Substring( schemeDelimiterPos + 3 );
 
     var parts = rest.Split( '/' );
-    var investmentAreasPharsePos = -1;
+    var investmentAreasPhrasePos = -1;
     for ( var i = 0; i < parts.Length; i++ )
     {
       if ( parts[i].ToUpper() == "INVESTMENT-AREAS" )
       {
-        investmentAreasPharsePos = i;
+        investmentAreasPhrasePos = i;
         break;
       }
     }
 
-    if ( investmentAreasPharsePos == -1 || investmentAreasPharsePos == parts.Length - 1 )
+    if ( investmentAreasPhrasePos == -1 || investmentAreasPhrasePos == parts.Length - 1 )
       return false;
 
     // in the next part there is id (which is followed by ',') but the name of the page is skipped
-    var idPart = parts[investmentAreasPharsePos + 1];
+    var idPart = parts[investmentAreasPhrasePos + 1];
     var leftCommaPos = idPart.IndexOf( ',' );
     if ( leftCommaPos == -1 )
       return false;
@@ -59,21 +59,21 @@ public class Helper
     var rest = url.Substring( schemeDelimiterPos + 3 );
 
     var parts = rest.Split( '/' );
-    var investmentAreasPharsePos = -1;
+    var investmentAreasPhrasePos = -1;
     for ( var i = 0; i < parts.Length; i++ )
     {
       if ( parts[i].ToUpper() == "INVESTMENT-AREAS" )
       {
-        investmentAreasPharsePos = i;
+        investmentAreasPhrasePos = i;
         break;
       }
     }
 
-    if ( investmentAreasPharsePos == -1 || investmentAreasPharsePos == parts.Length - 1 )
+    if ( investmentAreasPhrasePos == -1 || investmentAreasPhrasePos == parts.Length - 1 )
       return null;
 
     // in the next part there is id (which is followed by ',') but the name of the page is skipped
-    var idPart = parts[investmentAreasPharsePos + 1];
+    var idPart = parts[investmentAreasPhrasePos + 1];
     var leftCommaPos = idPart.IndexOf( ',' );
     if ( leftCommaPos == -1 )
       return null;

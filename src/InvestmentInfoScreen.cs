@@ -277,8 +277,8 @@ public class InvestmentInfoScreen : TouchableElement
 
 	Color ColorFromRGB(byte r, byte g, byte b)
 	{
-		float tmp = 1f / 255f;
-		return new Color(r * tmp, g * tmp, b * tmp, 1f);
+		float multiplier = 1f / 255f;
+		return new Color(r * multiplier, g * multiplier, b * multiplier, 1f);
 	}
 
 	private bool AnimationInProgress()

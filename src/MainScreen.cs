@@ -70,7 +70,7 @@ public class MainScreen : TouchableElement
     InvestmentInfoScreen investmentInfoScreen;
 
     QrCodeData qrCodeData;
-    string postPonedQrCode;
+    string postponedQrCode;
 
     qrCam QrCamera;
 
@@ -426,13 +426,13 @@ public class MainScreen : TouchableElement
         if (numPlayingAnimations == 0) {
 			crosshairVisible = true;
             
-            if (postPonedQrCode != null) {
-                string tmp = postPonedQrCode;
-                postPonedQrCode = null;
+            if (postponedQrCode != null) {
+                string qrCodeText = postponedQrCode;
+                postponedQrCode = null;
 
                 EnableQrCodeDetection();
 
-                QrCodeRecognized(tmp);
+                QrCodeRecognized(qrCodeText);
             }
         }
     }
@@ -531,7 +531,7 @@ public class MainScreen : TouchableElement
 
 
 		if (!isVisible || AnimationInProgress()) {
-            postPonedQrCode = text;
+            postponedQrCode = text;
 			return;
 		}
 		
