@@ -213,14 +213,9 @@ public class InfoScreen : TouchableElement
     contentTitleRect = new Rect( contentIconRect.xMax + screenSize.x * 0.043f,
       contentIconRect.y, contentTitleSize.x, contentTitleSize.y );
 
-    string address1 = GlobalInfo.translate( "Urząd Miasta Żory" ) + "\n" +
-      GlobalInfo.translate( "Aleja Wojska Polskiego 25" ) + "\n00-000 Sampletown\ntel.: 00 00 00 200\nfax: 00 00 00 215";
-
     string address2 = GlobalInfo.translate( "Wydział Strategii i Rozwoju Miasta" ) + "\n" +
       GlobalInfo.translate( "Aleja Wojska Polskiego 25" ) +
       "\n00-000 Sampletown\ntel.: 00 00 00 234\nfax: 00 00 00 215\ne-mail: office@city-hall.example";
-
-    string address3 = GlobalInfo.translate( "Rynek 9" ) + "\n00-000 Sampletown\ntel.: 00 00 00 100\nfax: 00 00 00 151";
 
     contentDescriptionSize = new Vector2( screenSize.x - ( contentIconRect.xMax +
                                            screenSize.x * 0.037f + screenSize.x * 0.081f ), 0 );

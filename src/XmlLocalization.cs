@@ -29,8 +29,6 @@ public class XmlLocalization {
 	
 		Debug.Log ("Start parsing");
 		XmlNodeList nodeList = xmldoc.GetElementsByTagName("msg");
-		string text1 = String.Empty;
-		string text2 = String.Empty;
 		Debug.Log ("Found nodes: "+nodeList.Count);
 		foreach (XmlNode node in nodeList) {
 			// recorremos los nodos hijos
@@ -68,15 +66,13 @@ public class XmlLocalization {
 
 	public void saveDictionary(string path)
 	{
-		string line = string.Empty;
 		StreamWriter writer = new StreamWriter(path, true);
 		try
 		{
 			writer.WriteLine("<localization>");
 			foreach (KeyValuePair<string, string> text_pair in translator)
 			{
-				line = "<msg><src>" + SecurityElement.Escape(text_pair.Key) + "</src><tr>" + SecurityElement.Escape(text_pair.Value) + "</tr></msg>";
-				writer.WriteLine(line);
+				writer.WriteLine("<msg><src>" + SecurityElement.Escape(text_pair.Key) + "</src><tr>" + SecurityElement.Escape(text_pair.Value) + "</tr></msg>");
 			}
 			writer.WriteLine("</localization>");
 		}
