@@ -75,10 +75,6 @@ public class GalleryManager : MonoBehaviour
             ii.photo_urls.RemoveAll(string.IsNullOrEmpty);
             foreach (string url in ii.photo_urls)
             {
-                if (url == string.Empty)
-                {
-                    continue;
-                }
                 Texture2D empty = Resources.Load("test_image") as Texture2D;
                 empty.name = "default";
                 ii.photos.Add(empty);
